@@ -124,6 +124,7 @@ public class Cabinet : MonoBehaviour
 
     public void StartNextScene()
     {
+        IsSecondPlay = true;
         SceneLoader.Instance.SwitchToScene(Scenes.Corridor);
     }
 }
