@@ -59,7 +59,7 @@ public static class Make
 
     public static Camera MainCamera(float z = -20, float size = 5)
     {
-        var cam = Obj("Main Camera").Tagged("MainCamera").Add<Camera>();
+        var cam = Obj("MainCamera").Tagged("MainCamera").Add<Camera>();
         cam.transform.position = new Vector3(0, 0, z);
         cam.orthographicSize = size;
         return cam;
