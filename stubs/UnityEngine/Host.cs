@@ -48,7 +48,6 @@ namespace UnityEngine
         }
 
         public static string ActiveScene => activeScene;
-        public static IEnumerable<GameObject> Objects => objects.ToList();
 
         /// <summary>
         /// Runs a builder as a scene file loads: the fields are set before any Awake, then Awake
@@ -393,8 +392,6 @@ namespace UnityEngine
         Escape = 27,
         Space = 32,
         Y = 121,
-        UpArrow = 273,
-        DownArrow = 274,
         F12 = 293,
     }
 
@@ -415,7 +412,6 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        WindowsEditor,
         LinuxPlayer,
         Android,
         IPhonePlayer,
@@ -426,7 +422,6 @@ namespace UnityEngine
     {
         English,
         Russian,
-        Ukrainian,
         German,
     }
 

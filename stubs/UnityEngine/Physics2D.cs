@@ -68,7 +68,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject { get; internal set; }
-        public Collider2D collider { get; internal set; }
     }
 
     public static class Physics2D
@@ -119,8 +118,8 @@ namespace UnityEngine
                 }
                 else if (entered)
                 {
-                    Host.Send(pair.Item1.gameObject, "OnCollisionEnter2D", new Collision2D { gameObject = pair.Item2.gameObject, collider = pair.Item2 });
-                    Host.Send(pair.Item2.gameObject, "OnCollisionEnter2D", new Collision2D { gameObject = pair.Item1.gameObject, collider = pair.Item1 });
+                    Host.Send(pair.Item1.gameObject, "OnCollisionEnter2D", new Collision2D { gameObject = pair.Item2.gameObject });
+                    Host.Send(pair.Item2.gameObject, "OnCollisionEnter2D", new Collision2D { gameObject = pair.Item1.gameObject });
                 }
             }
             foreach (var pair in before.Where(p => !now.Contains(p)))
