@@ -54,22 +54,13 @@ namespace DG.Tweening
         internal bool TopLevel => owner == null && !Finished;
 
         // A tween whose target was destroyed (or never given) is dropped without a callback.
-        bool Dropped => hasTarget && (ReferenceEquals(target, null) || !target);
+        bool Dropped => hasTarget && !target;
 
         /// <summary>
-        /// Stops the tween. Without complete it stays where it is and OnComplete is not called;
-        /// with complete it jumps to its end first and calls OnComplete.
+        /// Stops the tween where it is; OnComplete is not called.
         /// </summary>
         public void Kill(bool complete = false)
         {
-            if (Finished)
-            {
-                return;
-            }
-            if (complete)
-            {
-                Complete();
-            }
             killed = true;
         }
 
@@ -104,22 +95,6 @@ namespace DG.Tweening
             }
         }
 
-        // Jumps to the end and completes; used by Kill(true).
-        internal void Complete()
-        {
-            if (Finished || Dropped)
-            {
-                return;
-            }
-            if (!started)
-            {
-                started = true;
-                Begin();
-            }
-            JumpToEnd();
-            Finish();
-        }
-
         void Finish()
         {
             completed = true;
@@ -131,8 +106,6 @@ namespace DG.Tweening
 
         // Runs dt more seconds; returns true once the end is reached.
         internal abstract bool Advance(float dt, float epsilon);
-
-        internal abstract void JumpToEnd();
 
         /// <summary>
         /// The eased progress for a linear progress t between 0 and 1.
@@ -205,11 +178,6 @@ namespace DG.Tweening
             setter(Curve(ease, elapsed / duration));
             return false;
         }
-
-        internal override void JumpToEnd()
-        {
-            setter(1f);
-        }
     }
 
     /// <summary>
@@ -257,25 +225,11 @@ namespace DG.Tweening
             {
                 return false;
             }
-            RunCallbacks();
-            return true;
-        }
-
-        internal override void JumpToEnd()
-        {
-            foreach (Tween child in children.ToArray())
-            {
-                child.Complete();
-            }
-            RunCallbacks();
-        }
-
-        void RunCallbacks()
-        {
             foreach (TweenCallback callback in callbacks.ToArray())
             {
                 callback?.Invoke();
             }
+            return true;
         }
     }
 
@@ -325,7 +279,7 @@ namespace DG.Tweening
         {
             foreach (Tween tween in Alive())
             {
-                tween.Kill(false);
+                tween.Kill();
             }
             born.Clear();
             live.Clear();
@@ -475,7 +429,7 @@ namespace DG.Tweening
             {
                 if (ReferenceEquals(tween.target, t))
                 {
-                    tween.Kill(complete);
+                    tween.Kill();
                     count++;
                 }
             }

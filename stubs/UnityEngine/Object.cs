@@ -354,7 +354,6 @@ namespace UnityEngine
         }
 
         internal bool Runs(IEnumerator routine) => ReferenceEquals(first, routine);
-        internal bool AtEndOfFrame => waitingFor is WaitForEndOfFrame;
 
         internal void Stop()
         {
