@@ -50,8 +50,9 @@ public static class ChairScene
         cabinet.ToothsParts = new List<Transform>();
         for (int i = 0; i < 5; i++)
         {
-            var part = Make.Obj("Part" + i, parts.transform, -1.6f + 0.8f * i, 0);
-            part.Add<MovableObject>().startPosition = part.transform.localPosition;
+            var part = Grip(parts.transform, "Part" + i, 0.3f, 0.3f);
+            part.transform.localPosition = new Vector3(-1.6f + 0.8f * i, 0);
+            part.GetComponent<MovableObject>().startPosition = part.transform.localPosition;
             cabinet.ToothsParts.Add(part.transform);
         }
 
@@ -59,6 +60,8 @@ public static class ChairScene
         var implants = Make.Obj("ImplantsNapkin", null, 3, 7);
         var implant = Make.Obj("Implant", implants.transform);
         Make.Obj("Shadow", implant.transform);
+        implant.Box(0.4f, 0.6f);
+        implant.Add<Rigidbody2D>();
         implant.Add<ImplantMovable>();
 
         // The water break moves the water tool to the aligned spot of the last bracket napkin,
@@ -93,9 +96,12 @@ public static class ChairScene
             bacteriums.Add(Germ("Germ" + (i + 1), germs.transform, germX[i], i % 2 == 0 ? 0.3f : -0.3f));
         }
 
-        // Each indicator points out a possible decayed tooth in one half of the mouth.
+        // Each indicator points out a possible decayed tooth in one half of the mouth, and is the
+        // anaesthesia point that the syringe touches there.
         var indicator1 = Make.Obj("Indicator1", null, 0, 1.2f).Add<ParticleSystem>();
         var indicator2 = Make.Obj("Indicator2", null, 0, -1.2f).Add<ParticleSystem>();
+        indicator1.gameObject.Box(0.4f, 0.4f);
+        indicator2.gameObject.Box(0.4f, 0.4f);
 
         Make.Obj("LightningBolt").Add<LightningBoltScript>();
 
@@ -107,6 +113,7 @@ public static class ChairScene
         spawn.SalivasInstrument = cabinet.SalivaI.GetChild(0);
         spawn.Indicator1 = indicator1;
         spawn.Indicator2 = indicator2;
+        spawn.AnastesiaPoints = new[] { indicator1.gameObject, indicator2.gameObject };
         spawn.ImplantsNapkin = implants.transform;
         spawn.PartsNapkin = parts.transform;
         spawn.cloud1 = cloud1;
@@ -203,13 +210,10 @@ public static class ChairScene
         cabinet.Toothbrush = Napkin("Toothbrush", null, -12, 3.7f, H.left, V.top);
         var brush = Tool<InstrumentState>(cabinet.Toothbrush, "Brush");
         brush.gameObject.Add<BrushTreater>().MainBehaviour = brush;
-        brush.gameObject.Add<Rigidbody2D>();
 
         // The spray's nozzle clears the smell clouds, which know it by its name.
         cabinet.Spray = Napkin("Spray", null, -12, 0, H.left, V.center);
-        var nozzle = Make.Obj("head", cabinet.Spray);
-        nozzle.Box(0.4f, 0.4f);
-        nozzle.Add<Rigidbody2D>();
+        Grip(cabinet.Spray, "head", 0.4f, 0.4f);
     }
 
     /// <summary>
@@ -225,8 +229,11 @@ public static class ChairScene
         cabinet.Toothparts = Napkin("Toothparts", null, 14, 3, H.right, V.top, 1, 1);
         cabinet.Water = Napkin("Water", null, 14, -3, H.right, V.bottom, 1, 1);
         cabinet.Lighter = Napkin("Lighter", null, 14, 0, H.right, V.center, 1, 0);
-        // The lamp's beam, put out when the brackets come and when the tools leave.
-        Make.Obj("Beam", cabinet.Lighter);
+        // Each holds its tool as child 0, known to the teeth by its holder; the lamp is put out
+        // when the brackets come and when the tools leave.
+        Grip(cabinet.Drill, "Tool", 0.3f, 0.3f);
+        Grip(cabinet.Sailprobe, "Tool", 0.3f, 0.3f);
+        Grip(cabinet.Lighter, "Tool", 0.3f, 0.3f);
 
         // The water tool's nozzle ("Water/WaterTool/head") rinses the teeth it touches; its
         // child marks where the progress indicator shows.
@@ -263,9 +270,20 @@ public static class ChairScene
     /// </summary>
     static T Tool<T>(Transform napkin, string name) where T : InstrumentState
     {
-        var go = Make.Obj(name, napkin);
-        go.Box(0.4f, 1.2f);
-        return go.Add<T>();
+        return Grip(napkin, name, 0.4f, 1.2f).Add<T>();
+    }
+
+    /// <summary>
+    /// An object the player drags from where it lies on its parent, and that slides back there
+    /// when let go; its area touches the teeth.
+    /// </summary>
+    static GameObject Grip(Transform parent, string name, float width, float height)
+    {
+        var go = Make.Obj(name, parent);
+        go.Box(width, height);
+        go.Add<Rigidbody2D>();
+        go.Add<MovableObject>();
+        return go;
     }
 
     static GameObject Particles(string name, Transform parent, float x, float y)

@@ -46,7 +46,7 @@ public static class Commands
             case "key": Host.PressKey(Enum.Parse<KeyCode>(w[1])); break;
             case "swipe": Swipe(w[1]); break;
             case "click": Host.Click(Find(w[1])); break;
-            case "drag": Host.Drag(Find(w[1]), Camera.main.WorldToScreenPoint(new Vector3(Number(w[2]), Number(w[3])))); break;
+            case "drag": Host.Drag(Find(w[1]), Camera.main.WorldToScreenPoint(new Vector3(Number(w[2]), Number(w[3]))), w.Length > 4 ? Number(w[4]) : 0); break;
             case "call": Call(Find(w[1]), w[2], w.Skip(3).ToArray()); break;
             case "state": State(Find(w[1]).GetComponent<Animator>(), w[2], w.Length > 3 ? w[3] : null); break;
             case "show": Show(Find(w[1]), w[2]); break;

@@ -173,7 +173,7 @@ public class DentistsCabinet : MonoBehaviour
 
     private void MarkTooth(int index, Disease disease, bool register)
     {
-        Tooths[index].SetDisease(disease);
+        Tooths[index].SetDisease(disease, register);
 
         if (register)
         {

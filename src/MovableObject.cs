@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// A tooth part the player drags; when the drag ends it slides back to startPosition.
+/// A tooth part or a tool the player drags; when the drag ends it slides back to startPosition. A
+/// tooth part let go over a broken tooth mends it.
 /// </summary>
 public class MovableObject : MonoBehaviour, IEventSystemHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
@@ -14,6 +15,7 @@ public class MovableObject : MonoBehaviour, IEventSystemHandler, IBeginDragHandl
 
     private Vector3 screenPoint;
     private Vector3 offset;
+    private Tooth tooth;
 
     public void OnBeginDrag(PointerEventData eventData)
     {
@@ -31,6 +33,29 @@ public class MovableObject : MonoBehaviour, IEventSystemHandler, IBeginDragHandl
 
     public void OnEndDrag(PointerEventData eventData)
     {
+        if (tooth && DentistsCabinet.Instance.ToothsParts.Contains(transform))
+        {
+            tooth.Mend();
+        }
         transform.DOLocalMove(startPosition, 0.5f);
+    }
+
+    /// <summary>
+    /// Keeps the tooth (layer 11) under the object, the last one it came onto.
+    /// </summary>
+    private void OnTriggerEnter2D(Collider2D other)
+    {
+        if (other.gameObject.layer == 11)
+        {
+            tooth = other.GetComponent<Tooth>();
+        }
+    }
+
+    private void OnTriggerExit2D(Collider2D other)
+    {
+        if (tooth && other.gameObject == tooth.gameObject)
+        {
+            tooth = null;
+        }
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// One tooth of the mouth. DentistsCabinet marks its diseases; a stained (yellow) tooth is
-/// whitened by the brush a step at a time.
+/// whitened by the brush a step at a time, and the other tools treat the rest.
 /// </summary>
 public class Tooth : MonoBehaviour
 {
@@ -27,15 +27,19 @@ public class Tooth : MonoBehaviour
 
     private SpriteRenderer spriteRenderer;
     private bool isYellow;
+    private bool isBroken;
+    private bool isGap;
+    private bool debrisCounted;
+    private Sprite wholeSprite;
     private float whiteness;
     private bool hasBaseScale;
     private Vector3 baseScale;
 
     /// <summary>
     /// Marks the tooth with a disease and changes its look to match. Counting the disease is left
-    /// to the caller.
+    /// to the caller, which tells whether it counted it.
     /// </summary>
-    public void SetDisease(Disease disease)
+    public void SetDisease(Disease disease, bool counted = true)
     {
         switch (disease)
         {
@@ -51,8 +55,10 @@ public class Tooth : MonoBehaviour
                 break;
 
             case Disease.Partless:
+                isBroken = true;
                 if (GetRenderer() && BrokenSprite)
                 {
+                    wholeSprite = GetRenderer().sprite;
                     GetRenderer().sprite = BrokenSprite;
                 }
                 break;
@@ -65,6 +71,7 @@ public class Tooth : MonoBehaviour
                 break;
 
             case Disease.Garbage:
+                debrisCounted = counted;
                 if (Debris)
                 {
                     Debris.SetActive(true);
@@ -111,6 +118,122 @@ public class Tooth : MonoBehaviour
         {
             transform.DOScale(baseScale, 0.25f);
         });
+    }
+
+    /// <summary>
+    /// The probe on the tooth clears its debris; the Garbage count drops only for debris that was
+    /// counted.
+    /// </summary>
+    public void RemoveDebris()
+    {
+        if (!Debris || !Debris.activeSelf)
+        {
+            return;
+        }
+
+        Debris.SetActive(false);
+        SpawnManager.Instance.RemoveGarbage(GetIndex());
+
+        if (debrisCounted)
+        {
+            SpawnManager.Instance.RemoveDeseaseInList(Disease.Garbage);
+        }
+    }
+
+    /// <summary>
+    /// The syringe on a black tooth numbs it and the tooth comes out, leaving a gap for an implant.
+    /// </summary>
+    public void Pull()
+    {
+        if (!IsBlack || isGap)
+        {
+            return;
+        }
+
+        isGap = true;
+        SpawnManager.Instance.RemoveGym(GetIndex());
+        SpawnManager.Instance.DecreaseBlack();
+        GetRenderer().enabled = false;
+    }
+
+    /// <summary>
+    /// A tooth part let go over the broken tooth makes it whole.
+    /// </summary>
+    public void Mend()
+    {
+        if (!isBroken)
+        {
+            return;
+        }
+
+        isBroken = false;
+        if (wholeSprite)
+        {
+            GetRenderer().sprite = wholeSprite;
+        }
+        Finish(Disease.Partless);
+    }
+
+    private void OnTriggerEnter2D(Collider2D other)
+    {
+        // The minigame tools are known by the napkins that hold them. Each acts on a decayed tooth
+        // only at its own stage, kept in SpawnManager's lists: the drill, then the filling, then
+        // the lamp, which ends the tooth.
+        SpawnManager spawn = SpawnManager.Instance;
+        DentistsCabinet cabinet = DentistsCabinet.Instance;
+        Transform tool = other.transform.parent;
+        int index = GetIndex();
+
+        if (tool == cabinet.Drill && spawn.CariesIndexes.Contains(index))
+        {
+            CariesSpot.SetActive(false);
+            spawn.RemoveCaries(index);
+        }
+        else if (tool == cabinet.Sailprobe && spawn.SealIndexes.Contains(index))
+        {
+            spawn.RemoveSeal(index);
+        }
+        else if (tool == cabinet.Lighter && spawn.LightIndexes.Contains(index) && !spawn.TreatedTooths.Contains(index))
+        {
+            spawn.RemoveLightParticles(index);
+            Finish(Disease.Caries);
+        }
+    }
+
+    private void OnTriggerStay2D(Collider2D other)
+    {
+        // An implant that was let go (OnRoad) fills the gap it touches: the tooth is whole and
+        // white again.
+        ImplantMovable implant = other.GetComponent<ImplantMovable>();
+
+        if (isGap && implant && implant.OnRoad)
+        {
+            isGap = false;
+            IsBlack = false;
+            GetRenderer().enabled = true;
+            SetColor(Color.white);
+            SpawnManager.Instance.RemoveDeseaseInList(Disease.Black);
+        }
+    }
+
+    /// <summary>
+    /// A treated tooth of the minigame: its count drops, and the level ends after the last one.
+    /// </summary>
+    private void Finish(Disease disease)
+    {
+        SpawnManager spawn = SpawnManager.Instance;
+        spawn.RemoveToothToZoom(GetIndex());
+        spawn.RemoveDeseaseInList(disease);
+
+        if (spawn.TreatedTooths.Count == spawn.ToothsToZoom.Count)
+        {
+            spawn.HideMinigameNapkin();
+        }
+    }
+
+    private int GetIndex()
+    {
+        return DentistsCabinet.Instance.Tooths.IndexOf(this);
     }
 
     private void SetColor(Color color)

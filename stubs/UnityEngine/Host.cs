@@ -205,9 +205,9 @@ namespace UnityEngine
 
         /// <summary>
         /// Drags the object from its screen point to the given one over ten frames, through its
-        /// drag handlers.
+        /// drag handlers, and holds it there for that many seconds before letting go.
         /// </summary>
-        public static void Drag(GameObject target, Vector2 to)
+        public static void Drag(GameObject target, Vector2 to, float hold = 0)
         {
             Vector2 from = ScreenPointOf(target);
             mousePosition = from;
@@ -220,6 +220,7 @@ namespace UnityEngine
                 foreach (var h in target.GetComponents<IDragHandler>()) h.OnDrag(data);
                 Frame();
             }
+            Run(hold);
             mouseHeld = false;
             foreach (var h in target.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
             Frame();

@@ -52,6 +52,124 @@ public class ChairTests : GameTest
         }
     }
 
+    /// <summary>
+    /// The player drags the object onto a tooth (or another world point), holding it there that
+    /// long.
+    /// </summary>
+    static void DragTo(string path, int tooth, float hold = 0) => DragTo(path, Cabinet.Tooths[tooth].transform.position, hold);
+
+    static void DragTo(string path, Vector3 world, float hold = 0) => Host.Drag(Host.Find(path), Camera.main.WorldToScreenPoint(world), hold);
+
+    [Fact]
+    public void LevelOneIsTreatedThroughTheSyringeDrillFillingAndLampToTheFinalVisit()
+    {
+        Office("Cat", "Start");
+        Chair(1);
+        Host.Run(2);
+        int tooth = Spawn.ToothsToZoom.Single();
+        int debris = Spawn.GarbageIndexes[0];
+        DragTo("Probe/ProbeTool", debris);
+        Assert.False(Cabinet.Tooths[debris].Debris.activeSelf);
+        Assert.Equal(0, Spawn.GetDiseaseCount(Disease.Garbage));
+
+        DragTo("Syringe/SyringeTool", Spawn.AnastesiaPoints.First(p => p).transform.position);
+        Host.Run(2);
+        DragTo("Drill/Tool", tooth);
+        DragTo("Sailprobe/Tool", tooth);
+        DragTo("Lighter/Tool", tooth);
+        Host.Run(12);
+
+        Assert.Equal(0, Spawn.GetDiseaseCount(Disease.Caries));
+        Assert.Equal(2, PlayerPrefs.GetInt("Level"));
+        Assert.Equal("Final", BufferManager.GetVar(BufferManager.Vars.Cabitet));
+        Assert.Equal("DentistsCabinetPatients", Host.ActiveScene);
+    }
+
+    [Fact]
+    public void LevelThreeIsTreatedThroughTheBrushProbeSyringeAndImplantToTheFinalVisit()
+    {
+        Office("Pig", "Start");
+        Chair(3);
+        Host.Run(2);
+        int black = Spawn.GymIndexes.Single();
+
+        foreach (int i in Spawn.YellowIndexes.ToList())
+        {
+            DragTo("Toothbrush/Brush", i, 1);
+        }
+        foreach (int i in Spawn.GarbageIndexes.ToList())
+        {
+            DragTo("Probe/ProbeTool", i);
+        }
+        DragTo("Syringe/SyringeTool", black);
+        Host.Run(1);
+        DragTo("ImplantsNapkin/Implant", black);
+        Host.Run(1);
+        Assert.Equal(0, Spawn.GetDiseaseCount(Disease.Black));
+        Host.Run(10);
+
+        Assert.Equal(4, PlayerPrefs.GetInt("Level"));
+        Assert.Equal("Final", BufferManager.GetVar(BufferManager.Vars.Cabitet));
+        Assert.Equal("DentistsCabinetPatients", Host.ActiveScene);
+    }
+
+    [Fact]
+    public void DecayedToothTakesTheDrillThenTheFillingThenTheLampInThatOrderOnly()
+    {
+        Chair(1);
+        Spawn.ShowMinigame();
+        Host.Run(2);
+        int tooth = Spawn.ToothsToZoom.Single();
+
+        DragTo("Lighter/Tool", tooth);
+        DragTo("Sailprobe/Tool", tooth);
+        Assert.Equal(new[] { tooth }, Spawn.CariesIndexes);
+        DragTo("Drill/Tool", tooth);
+        DragTo("Lighter/Tool", tooth);
+        Assert.Equal(new[] { tooth }, Spawn.SealIndexes);
+        DragTo("Sailprobe/Tool", tooth);
+        Assert.Empty(Spawn.TreatedTooths);
+        DragTo("Lighter/Tool", tooth);
+        Assert.Equal(new[] { tooth }, Spawn.TreatedTooths);
+        Assert.Equal(0, Spawn.GetDiseaseCount(Disease.Caries));
+    }
+
+    [Fact]
+    public void EachAnaesthesiaPointCountsOnceAndTheLastBringsTheMinigameTools()
+    {
+        Chair(4);
+        RemoveAll(Disease.Bacteries, Disease.Smell, Disease.Yellow);
+        Host.Run(2);
+        var syringe = Get<Syringe>("Syringe/SyringeTool");
+
+        DragTo("Syringe/SyringeTool", Spawn.AnastesiaPoints[0].transform.position);
+        DragTo("Syringe/SyringeTool", Spawn.AnastesiaPoints[0].transform.position);
+        Assert.Equal(1, Spawn.SyringePoints);
+        Assert.False(Host.Find("Drill").activeSelf);
+        DragTo("Syringe/SyringeTool", Spawn.AnastesiaPoints[1].transform.position);
+        Assert.Equal(InstrumentsStates.Disabled, syringe.State);
+        Assert.True(Host.Find("Drill").activeSelf);
+        Assert.True(Spawn.canAlert);
+    }
+
+    [Fact]
+    public void OnlyAToothPartLetGoOverABrokenToothMendsIt()
+    {
+        Chair(4);
+        Spawn.ShowMinigame();
+        Spawn.ShowPartsNapkin();
+        Host.Run(2);
+        int tooth = Spawn.BrokenIndexes[0];
+        var sprite = Cabinet.Tooths[tooth].GetComponent<SpriteRenderer>();
+
+        DragTo("Drill/Tool", tooth);
+        Assert.Equal(Cabinet.Tooths[tooth].BrokenSprite, sprite.sprite);
+        DragTo("PartsNapkin/Part0", tooth);
+        Assert.NotEqual(Cabinet.Tooths[tooth].BrokenSprite, sprite.sprite);
+        Assert.Equal(new[] { tooth }, Spawn.TreatedTooths);
+        Assert.Equal(1, Spawn.GetDiseaseCount(Disease.Partless));
+    }
+
     [Fact]
     public void PlainVisitShowsThePickedPatientOpensItsMouthThenLoadsTheChair()
     {
