@@ -143,6 +143,7 @@ public class ChairTests : GameTest
         var syringe = Get<Syringe>("Syringe/SyringeTool");
 
         DragTo("Syringe/SyringeTool", Spawn.AnastesiaPoints[0].transform.position);
+        Host.Run(1);
         DragTo("Syringe/SyringeTool", Spawn.AnastesiaPoints[0].transform.position);
         Assert.Equal(1, Spawn.SyringePoints);
         Assert.False(Host.Find("Drill").activeSelf);
