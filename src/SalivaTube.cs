@@ -47,6 +47,7 @@ public class SalivaTube : MonoBehaviour
     private void EndVisit()
     {
         ProgressManager.SetLevel(ProgressManager.GetLevel() + 1);
+        RangChange.isRangShow = true;
         BufferManager.SetVar(BufferManager.Vars.Cabitet, "Final");
         FenveFen.SceneLoader.Instance.SwitchToScene(FenveFen.Scenes.DentistsCabinetPatients);
     }

@@ -43,6 +43,27 @@ public class MenuTests : GameTest
         Assert.Equal("rang1", Get<Image>("Canvas/RangWindow/RangMain").sprite.name);
     }
 
+    [Fact]
+    public void FinishedVisitIsAwardedInTheNextMainMenu()
+    {
+        Load("InitScene");
+        Host.Run(6);
+        BufferManager.SetVar(BufferManager.Vars.Animal, "Puma");
+        PlayerPrefs.SetInt("Level", 2);
+        Load("DentistsCabinet");
+        Host.Run(2);
+        for (int i = 1; i <= 4; i++)
+        {
+            Host.Click(Host.Find("Germs/Germ" + i));
+        }
+        Host.Run(10);
+        FenveFen.SceneLoader.Instance.SwitchToScene(FenveFen.Scenes.MainMenu);
+        Host.Run(5);
+
+        Assert.Equal(1f, Host.Find("Canvas/RangWindow").transform.localScale.x, 4);
+        Assert.Equal(100, PlayerPrefs.GetInt("RangXP"));
+    }
+
     [Theory]
     [InlineData(0, null, 2f)]
     [InlineData(150, "rang1", 1f)]

@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>
 /// Starts each test from a fresh world: no objects, no saved preferences (kept in a file of the
-/// test run's own), the scene builders of the example registered.
+/// test run's own), no rank award waiting, the scene builders of the example registered.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -23,6 +23,7 @@ public abstract class GameTest : IDisposable
     {
         Host.Reset();
         UnityEngine.Random.InitState(7);
+        RangChange.isRangShow = false;
     }
 
     public void Dispose()
