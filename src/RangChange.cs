@@ -81,8 +81,8 @@ public class RangChange : MonoBehaviour
         }
         else{
             rangBarFilling.fillAmount = PlayerPrefs.GetFloat("Filling");
-            // An unfinished bar doubles its target and saves it, for example 0.25 becomes 0.5.
-            sizeFilling+=sizeFilling;
+            // An unfinished bar aims one step past its saved fill and saves that target.
+            sizeFilling = PlayerPrefs.GetFloat("Filling") + sizeFilling;
             PlayerPrefs.SetFloat("SizeFilling", sizeFilling);
         }
     }

@@ -64,12 +64,28 @@ public class MenuTests : GameTest
         Assert.Equal(100, PlayerPrefs.GetInt("RangXP"));
     }
 
+    [Fact]
+    public void RankTwoBarFillsOverThreeAwards()
+    {
+        PlayerPrefs.SetInt("RangXP", 300);
+        PlayerPrefs.SetFloat("Filling", 1f);
+        for (int i = 0; i < 3; i++)
+        {
+            Load("MainMenu");
+            RangChange.isRangShow = true;
+            Host.Run(2.5f);
+        }
+
+        Assert.True(Get<Image>("Canvas/RangWindow/BarFilling").fillAmount >= 1f);
+        Assert.Equal(400, PlayerPrefs.GetInt("RangXP"));
+    }
+
     [Theory]
-    [InlineData(0, null, 2f)]
-    [InlineData(150, "rang1", 1f)]
-    [InlineData(400, "rang2", 0.68f)]
-    [InlineData(3500, "rang8", 0.24f)]
-    [InlineData(250, null, 0.6f)]
+    [InlineData(0, null, 1f)]
+    [InlineData(150, "rang1", 0.5f)]
+    [InlineData(400, "rang2", 0.34f)]
+    [InlineData(3500, "rang8", 0.12f)]
+    [InlineData(250, null, 0.3f)]
     public void SavedXpPicksTheBadgeAndTheFillTarget(int xp, string badge, float target)
     {
         PlayerPrefs.SetInt("RangXP", xp);
