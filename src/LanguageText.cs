@@ -30,8 +30,8 @@ public class LanguageText : MonoBehaviour
 
     void OnEnable()
     {
-        // Set only on enable, so a language change shows after the object is re-enabled. The alias
-        // name must equal the row key exactly.
+        // Set only on enable; LangToggle re-enables the open texts when a language is picked. The
+        // alias name must equal the row key exactly.
         GetComponent<Text>().text = LocalizationManager.GetString(alias.ToString());
     }
 }

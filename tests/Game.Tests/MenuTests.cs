@@ -128,6 +128,17 @@ public class LocalizationTests : GameTest
         Assert.Equal(Vector3.zero, panel.transform.localPosition);
     }
 
+    [Fact]
+    public void PickingALanguageChangesTheOpenMenusTextsAtOnce()
+    {
+        LocalizationManager.is_ready = false;
+        Load("MainMenu");
+
+        Get<LangToggle>("Canvas/LangPanel/Scroll/Content/Russian").ChangeLanguage(true);
+
+        Assert.Equal("Играть", Get<Text>("Canvas/PlayButton/Label").text);
+    }
+
     [Theory]
     [InlineData("plain", "plain")]
     [InlineData("\"a, b\"", "a, b")]
