@@ -43,12 +43,49 @@ public class MenuTests : GameTest
         Assert.Equal("rang1", Get<Image>("Canvas/RangWindow/RangMain").sprite.name);
     }
 
+    [Fact]
+    public void FinishedVisitIsAwardedInTheNextMainMenu()
+    {
+        Load("InitScene");
+        Host.Run(6);
+        BufferManager.SetVar(BufferManager.Vars.Animal, "Puma");
+        PlayerPrefs.SetInt("Level", 2);
+        Load("DentistsCabinet");
+        Host.Run(2);
+        for (int i = 1; i <= 4; i++)
+        {
+            Host.Click(Host.Find("Germs/Germ" + i));
+        }
+        Host.Run(10);
+        FenveFen.SceneLoader.Instance.SwitchToScene(FenveFen.Scenes.MainMenu);
+        Host.Run(5);
+
+        Assert.Equal(1f, Host.Find("Canvas/RangWindow").transform.localScale.x, 4);
+        Assert.Equal(100, PlayerPrefs.GetInt("RangXP"));
+    }
+
+    [Fact]
+    public void RankTwoBarFillsOverThreeAwards()
+    {
+        PlayerPrefs.SetInt("RangXP", 300);
+        PlayerPrefs.SetFloat("Filling", 1f);
+        for (int i = 0; i < 3; i++)
+        {
+            Load("MainMenu");
+            RangChange.isRangShow = true;
+            Host.Run(2.5f);
+        }
+
+        Assert.True(Get<Image>("Canvas/RangWindow/BarFilling").fillAmount >= 1f);
+        Assert.Equal(400, PlayerPrefs.GetInt("RangXP"));
+    }
+
     [Theory]
-    [InlineData(0, null, 2f)]
-    [InlineData(150, "rang1", 1f)]
-    [InlineData(400, "rang2", 0.68f)]
-    [InlineData(3500, "rang8", 0.24f)]
-    [InlineData(250, null, 0.6f)]
+    [InlineData(0, null, 1f)]
+    [InlineData(150, "rang1", 0.5f)]
+    [InlineData(400, "rang2", 0.34f)]
+    [InlineData(3500, "rang8", 0.12f)]
+    [InlineData(250, null, 0.3f)]
     public void SavedXpPicksTheBadgeAndTheFillTarget(int xp, string badge, float target)
     {
         PlayerPrefs.SetInt("RangXP", xp);
@@ -89,6 +126,17 @@ public class LocalizationTests : GameTest
         panel.ShowMenu();
         Host.Run(1f);
         Assert.Equal(Vector3.zero, panel.transform.localPosition);
+    }
+
+    [Fact]
+    public void PickingALanguageChangesTheOpenMenusTextsAtOnce()
+    {
+        LocalizationManager.is_ready = false;
+        Load("MainMenu");
+
+        Get<LangToggle>("Canvas/LangPanel/Scroll/Content/Russian").ChangeLanguage(true);
+
+        Assert.Equal("Играть", Get<Text>("Canvas/PlayButton/Label").text);
     }
 
     [Theory]
