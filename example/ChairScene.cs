@@ -77,6 +77,7 @@ public static class ChairScene
         var light = lamp.Add<Light>();
 
         var canvas = Make.Ui("Canvas");
+        CorridorScene.Pause(canvas);
         var syringeText = Make.Ui("SyringeText", canvas.transform, 0, -300);
         var waterIndicator = Make.Ui("WaterIndicator", canvas.transform).Add<Image>();
         waterIndicator.fillAmount = 0;

@@ -267,6 +267,17 @@ public static class CorridorScene
         fader.color = new Color(0, 0, 0, 0);
         corridor.Fader = fader;
 
+        Pause(canvas);
+    }
+
+    /// <summary>
+    /// The pause part of a scene's canvas, as the corridor, the office and the chair have it: the
+    /// UIController with its fader (hidden), the pause button, and the resume and main-menu
+    /// buttons waiting off screen.
+    /// </summary>
+    public static void Pause(GameObject canvas)
+    {
+        var t = canvas.transform;
         var pauseFader = Make.Ui("PauseFader", t);
         pauseFader.SetActive(false);
 

@@ -46,6 +46,9 @@ public static class PatientScene
         office.PeppasPupil2 = pupil2.transform;
         office.PriceTransform = board.transform;
         office.Fader = fader;
+
+        // The pause canvas, whose main-menu button is the way out after the final visit.
+        CorridorScene.Pause(Make.Ui("Canvas"));
     }
 
     /// <summary>
