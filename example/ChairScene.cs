@@ -173,6 +173,8 @@ public static class ChairScene
             cabinet.CariesParticlesPull.Add(Particles("Caries" + i, caries.transform, x, y));
             cabinet.GarbageParticlesPull.Add(Particles("Garbage" + i, garbage.transform, x, y));
             var sealParticles = Particles("Seal" + i, seal.transform, x, y);
+            // As the effect prefab carries it: turned on, the effect plays from the next frame.
+            sealParticles.Add<CFX_ShurikenThreadFix>();
             sealParticles.SetActive(false);
             cabinet.SealParticlesPull.Add(sealParticles);
         }

@@ -46,8 +46,8 @@ public static class MenuScenes
     }
 
     /// <summary>
-    /// The main menu: title, play and publisher buttons, the two age buttons, the rank window and
-    /// the sliding language panel.
+    /// The main menu: title with its stars, play and publisher buttons, the two age buttons, the
+    /// rank window and the sliding language panel.
     /// </summary>
     public static void MainMenu()
     {
@@ -55,6 +55,13 @@ public static class MenuScenes
         var canvas = Make.Ui("Canvas").transform;
 
         Label("GameLabel", canvas, LanguageText.AliasNames.game_label, 0, 250);
+
+        // The looped stars over the title start a frame after the menu opens and stop once their
+        // effect duration is over.
+        var stars = Make.Obj("TitleStars", null, 0, 3.5f);
+        stars.Add<ParticleSystem>();
+        stars.Add<CFX_ShurikenThreadFix>();
+        stars.Add<CFX_AutoStopLoopedEffect>();
 
         var play = Make.Ui("PlayButton", canvas, 0, 0);
         play.Add<SceneSkipManager>().SceneName = Scenes.Cabinet.ToString();
