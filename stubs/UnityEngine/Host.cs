@@ -235,6 +235,14 @@ namespace UnityEngine
         static T[] GetComponents<T>(this GameObject go) => go.components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
         /// <summary>
+        /// Quits as the engine does: the scripts of the active objects get OnApplicationQuit.
+        /// </summary>
+        public static void Quit()
+        {
+            foreach (var go in objects.Where(o => o.activeInHierarchy).ToList()) Send(go, "OnApplicationQuit");
+        }
+
+        /// <summary>
         /// Destroys every object, ends every coroutine and tween, and clears time, input, the
         /// scene, the log and the saved preferences, for a fresh start.
         /// </summary>
