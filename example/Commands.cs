@@ -52,6 +52,7 @@ public static class Commands
             case "show": Show(Find(w[1]), w[2]); break;
             case "screen": Host.SetScreen(int.Parse(w[1]), int.Parse(w[2])); break;
             case "platform": Host.SetPlatform(Enum.Parse<RuntimePlatform>(w[1])); break;
+            case "language": Host.SetSystemLanguage(Enum.Parse<SystemLanguage>(w[1])); break;
             case "seed": UnityEngine.Random.InitState(int.Parse(w[1])); break;
             case "pref": Pref(w[1], w[2]); break;
             default: throw new ArgumentException("unknown command " + w[0]);
