@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using PromoPlugin;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -55,6 +56,7 @@ public static class Commands
             case "language": Host.SetSystemLanguage(Enum.Parse<SystemLanguage>(w[1])); break;
             case "seed": UnityEngine.Random.InitState(int.Parse(w[1])); break;
             case "pref": Pref(w[1], w[2]); break;
+            case "promo": Promo(w.Skip(1).ToArray()); break;
             default: throw new ArgumentException("unknown command " + w[0]);
         }
     }
@@ -137,6 +139,35 @@ public static class Commands
             return "[" + string.Join(", ", list.Cast<object>()) + "]";
         }
         return value?.ToString() ?? "null";
+    }
+
+    /// <summary>
+    /// What the more-games panel does: hands the store bridge those apps (alias and bundle alike)
+    /// and runs frames until each has reported, writing its bundle, name and icon size to the log.
+    /// The bridge staggers the requests by 0.1 s, and a frame sees each request finished; at most
+    /// ten seconds of frames run.
+    /// </summary>
+    static void Promo(string[] aliases)
+    {
+        var bridge = MarketBridge.Instance;
+        if (!bridge) throw new InvalidOperationException("no store bridge: load InitScene first");
+        int left = aliases.Length;
+        MarketBridge.Action report = (bundle, data) =>
+        {
+            left--;
+            var icon = data.app_icon ? $"{data.app_icon.width}x{data.app_icon.height}" : "none";
+            Host.Log($"Promo: {bundle} '{data.app_name}' icon {icon}");
+        };
+        MarketBridge.OnDataReceived += report;
+        try
+        {
+            bridge.EnqueItems(aliases.Select(a => new PackageInfo(a, a)).ToArray());
+            for (int i = 0; left > 0 && i < 600; i++) Host.Frame();
+        }
+        finally
+        {
+            MarketBridge.OnDataReceived -= report;
+        }
     }
 
     static void Pref(string key, string value)
