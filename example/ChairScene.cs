@@ -80,6 +80,7 @@ public static class ChairScene
         var light = lamp.Add<Light>();
 
         var canvas = Make.Ui("Canvas");
+        CorridorScene.Pause(canvas);
         var syringeText = Make.Ui("SyringeText", canvas.transform, 0, -300);
         var waterIndicator = Make.Ui("WaterIndicator", canvas.transform).Add<Image>();
         waterIndicator.fillAmount = 0;
@@ -179,6 +180,8 @@ public static class ChairScene
             cabinet.CariesParticlesPull.Add(Particles("Caries" + i, caries.transform, x, y));
             cabinet.GarbageParticlesPull.Add(Particles("Garbage" + i, garbage.transform, x, y));
             var sealParticles = Particles("Seal" + i, seal.transform, x, y);
+            // As the effect prefab carries it: turned on, the effect plays from the next frame.
+            sealParticles.Add<CFX_ShurikenThreadFix>();
             sealParticles.SetActive(false);
             cabinet.SealParticlesPull.Add(sealParticles);
         }
