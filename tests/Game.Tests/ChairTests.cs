@@ -114,6 +114,21 @@ public class ChairTests : GameTest
     }
 
     [Fact]
+    public void LevelWithNoToothToTreatEndsRightAfterTheAnaesthesia()
+    {
+        Office("Cat", "Start");
+        Chair(1);
+        Spawn.ToothsToZoom.Clear();             // as when the level rolls no decayed tooth
+        Host.Run(2);
+
+        DragTo("Syringe/SyringeTool", Spawn.AnastesiaPoints.First(p => p).transform.position);
+        Host.Run(12);
+
+        Assert.Equal("Final", BufferManager.GetVar(BufferManager.Vars.Cabitet));
+        Assert.Equal("DentistsCabinetPatients", Host.ActiveScene);
+    }
+
+    [Fact]
     public void DecayedToothTakesTheDrillThenTheFillingThenTheLampInThatOrderOnly()
     {
         Chair(1);
