@@ -60,6 +60,15 @@ public class ChairTests : GameTest
 
     static void DragTo(string path, Vector3 world, float hold = 0) => Host.Drag(Host.Find(path), Camera.main.WorldToScreenPoint(world), hold);
 
+    /// <summary>
+    /// The level's end: the office is told the treatment is over ("Final") and is loaded again.
+    /// </summary>
+    static void AssertVisitEnded()
+    {
+        Assert.Equal("Final", BufferManager.GetVar(BufferManager.Vars.Cabitet));
+        Assert.Equal("DentistsCabinetPatients", Host.ActiveScene);
+    }
+
     [Fact]
     public void LevelOneIsTreatedThroughTheSyringeDrillFillingAndLampToTheFinalVisit()
     {
@@ -81,8 +90,7 @@ public class ChairTests : GameTest
 
         Assert.Equal(0, Spawn.GetDiseaseCount(Disease.Caries));
         Assert.Equal(2, PlayerPrefs.GetInt("Level"));
-        Assert.Equal("Final", BufferManager.GetVar(BufferManager.Vars.Cabitet));
-        Assert.Equal("DentistsCabinetPatients", Host.ActiveScene);
+        AssertVisitEnded();
     }
 
     [Fact]
@@ -109,8 +117,7 @@ public class ChairTests : GameTest
         Host.Run(10);
 
         Assert.Equal(4, PlayerPrefs.GetInt("Level"));
-        Assert.Equal("Final", BufferManager.GetVar(BufferManager.Vars.Cabitet));
-        Assert.Equal("DentistsCabinetPatients", Host.ActiveScene);
+        AssertVisitEnded();
     }
 
     [Fact]
@@ -124,8 +131,7 @@ public class ChairTests : GameTest
         DragTo("Syringe/SyringeTool", Spawn.AnastesiaPoints.First(p => p).transform.position);
         Host.Run(12);
 
-        Assert.Equal("Final", BufferManager.GetVar(BufferManager.Vars.Cabitet));
-        Assert.Equal("DentistsCabinetPatients", Host.ActiveScene);
+        AssertVisitEnded();
     }
 
     [Fact]
@@ -330,8 +336,7 @@ public class ChairTests : GameTest
         Host.Run(10);
 
         Assert.Equal(3, PlayerPrefs.GetInt("Level"));
-        Assert.Equal("Final", BufferManager.GetVar(BufferManager.Vars.Cabitet));
-        Assert.Equal("DentistsCabinetPatients", Host.ActiveScene);
+        AssertVisitEnded();
         Assert.Equal("Joy", Get<Animator>("Patients/Puma").CurrentState);
     }
 
