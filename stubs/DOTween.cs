@@ -98,7 +98,20 @@ namespace DG.Tweening
         void Finish()
         {
             completed = true;
-            onComplete?.Invoke();
+            Call(onComplete);
+        }
+
+        // As the library's safe mode: an error in a callback is logged and the frame goes on.
+        internal static void Call(TweenCallback callback)
+        {
+            try
+            {
+                callback?.Invoke();
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("Tween callback error: " + e.Message);
+            }
         }
 
         // Called once, when the delay is over: reads the start values.
@@ -227,7 +240,7 @@ namespace DG.Tweening
             }
             foreach (TweenCallback callback in callbacks.ToArray())
             {
-                callback?.Invoke();
+                Call(callback);
             }
             return true;
         }
