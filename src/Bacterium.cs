@@ -31,6 +31,7 @@ public class Bacterium : MonoBehaviour, IPointerClickHandler
     public void Init()
     {
         SpawnManager.Instance.AddDeseaseInList(Disease.Bacteries);
+        Begin();
     }
 
     private void FixedUpdate()

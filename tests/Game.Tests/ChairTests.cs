@@ -367,7 +367,6 @@ public class ChairTests : GameTest
         var germ = Get<Bacterium>("Germs/Germ1");
         var start = germ.transform.position;
 
-        germ.Begin();
         Host.Run(1);
         float moved = Vector3.Distance(start, germ.transform.position);
         Assert.InRange(moved, 0.5f, 1.4f);
@@ -472,13 +471,13 @@ public class ChairTests : GameTest
     }
 
     [Theory]
-    [InlineData(3, 0, false)]
-    [InlineData(4, 4, true)]
-    [InlineData(4, 5, false)]
-    public void WaterBreakComesOnTheFourthMoveOnlyWithMoreThanTwoTeethLeft(int moves, int treated, bool breaks)
+    [InlineData(3, 3, false)]
+    [InlineData(4, 3, true)]
+    [InlineData(4, 2, false)]
+    public void WaterBreakComesOnTheFourthMoveOnlyWithMoreThanTwoTeethLeft(int moves, int left, bool breaks)
     {
         Chair(6);
-        Spawn.TreatedTooths.AddRange(Spawn.ToothsToZoom.Take(treated));
+        Spawn.TreatedTooths.AddRange(Spawn.ToothsToZoom.Take(Spawn.ToothsToZoom.Count - left));
         for (int i = 0; i < moves; i++)
         {
             Spawn.MoveCameraToNext();
