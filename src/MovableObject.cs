@@ -51,6 +51,17 @@ public class MovableObject : MonoBehaviour, IEventSystemHandler, IBeginDragHandl
         }
     }
 
+    /// <summary>
+    /// Takes the tooth the object still lies on once it holds none, as after leaving a neighbour.
+    /// </summary>
+    private void OnTriggerStay2D(Collider2D other)
+    {
+        if (!tooth && other.gameObject.layer == 11)
+        {
+            tooth = other.GetComponent<Tooth>();
+        }
+    }
+
     private void OnTriggerExit2D(Collider2D other)
     {
         if (tooth && other.gameObject == tooth.gameObject)

@@ -177,11 +177,11 @@ public class ChairTests : GameTest
     [Fact]
     public void OnlyAToothPartLetGoOverABrokenToothMendsIt()
     {
-        Chair(4);
+        Chair(5);
         Spawn.ShowMinigame();
         Spawn.ShowPartsNapkin();
         Host.Run(2);
-        int tooth = Spawn.BrokenIndexes[0];
+        int tooth = Spawn.BrokenIndexes[1];
         var sprite = Cabinet.Tooths[tooth].GetComponent<SpriteRenderer>();
 
         DragTo("Drill/Tool", tooth);
@@ -190,6 +190,11 @@ public class ChairTests : GameTest
         Assert.NotEqual(Cabinet.Tooths[tooth].BrokenSprite, sprite.sprite);
         Assert.Equal(new[] { tooth }, Spawn.TreatedTooths);
         Assert.Equal(1, Spawn.GetDiseaseCount(Disease.Partless));
+
+        // Part2's way onto tooth 0 runs over tooth 1 after it touches tooth 0, and leaves it again.
+        Assert.Equal(0, Spawn.BrokenIndexes[0]);
+        DragTo("PartsNapkin/Part2", 0, 0.5f);
+        Assert.Equal(0, Spawn.GetDiseaseCount(Disease.Partless));
     }
 
     [Fact]
