@@ -473,7 +473,8 @@ public class Corridor : MonoBehaviour
 
     void SpawnObstacle()
     {
-        if(stopSpawning)
+        // With every pooled visitor already walking, there is none to spawn.
+        if(stopSpawning || obstaclesInactive.Count == 0)
         {
             return;
         }

@@ -43,9 +43,7 @@ public class LocalizationManager
 					lang.Add(version.Key.Trim(), version.Value.ToString().Trim()); // добавляем в новый промежуточный словарь пару ключ = перевод одной строки
 				
 			}
-			// Stored under the untrimmed cell text, while the skip test above used the trimmed
-			// one.
-			languages.Add(lines[i][KEY].ToString(), lang); // добавляем в глобальный новый словарь ключ и промежуточный, т.е. перевод
+			languages.Add(key, lang); // добавляем в глобальный новый словарь ключ и промежуточный, т.е. перевод
 		}
 		// Set only after a full parse, so a failed Init is retried on the next lookup.
 		is_ready = true;

@@ -13,6 +13,7 @@ public class SpawnManager : MonoBehaviour
     public bool emptyMode = false;
     public bool nonCariesMode = false;
     private float timeToNextAlert;
+    private Coroutine cariesParticles;
     public GameObject SyringeText;
     public Transform SalivasNapkin;
     public Transform SalivasInstrument;
@@ -1362,8 +1363,8 @@ public class SpawnManager : MonoBehaviour
 
     public void PlayCariesParticles()
     {
-        StopCoroutine(CariesParticlesStart());
-        StartCoroutine(CariesParticlesStart());
+        if (cariesParticles != null) StopCoroutine(cariesParticles);
+        cariesParticles = StartCoroutine(CariesParticlesStart());
     }
 
     private IEnumerator CariesParticlesStart()
@@ -1386,6 +1387,7 @@ public class SpawnManager : MonoBehaviour
     public void RemoveSeal(int toothIndex)
     {
         StopCariesParticles();
+        StopSealParticles();
 
         SealIndexes.Remove(toothIndex);
         LightIndexes.Add(toothIndex);
@@ -1429,7 +1431,7 @@ public class SpawnManager : MonoBehaviour
 
     public void StopCariesParticles()
     {
-        StopCoroutine(CariesParticlesStart());
+        if (cariesParticles != null) StopCoroutine(cariesParticles);
 
         for (int i = 0; i < CariesIndexes.Count; i++)
         {

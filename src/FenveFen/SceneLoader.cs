@@ -292,9 +292,8 @@ namespace FenveFen
         }
 
         /// <summary>
-        /// Switches are called splash_duration apart, and a call made while the previous one still
-        /// runs is dropped. With defaults a full tween takes at least 1.0 + 1.0 = 2.0 s, equal to
-        /// splash_duration.
+        /// Switches are called splash_duration apart, and each waits until the previous transition
+        /// has ended, since a call made while it still runs would be dropped.
         /// </summary>
         IEnumerator SplashSequence()
         {
@@ -302,6 +301,7 @@ namespace FenveFen
             {
                 SwitchToScene(splash_scenes[i],TransitionMethod.Default);
                 yield return new WaitForSeconds(splash_duration);
+                while (IsLoadingLevel()) yield return null;
             }
             if (!Utils.IsMobilePlatform()) SwitchToScene(first_scene, TransitionMethod.Default);
             else SwitchToScene(ObtavelPushService.Instance.AreNewsAvailable()?push_scene:first_scene, TransitionMethod.Default);

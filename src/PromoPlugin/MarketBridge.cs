@@ -128,9 +128,9 @@ namespace PromoPlugin
 			string found_url = string.Empty;
 			string tag = GetIconTag (false);
 			// On iOS the search starts at the product lockup header, so the app's own icon is
-			// matched and not an earlier image on the page.
+			// matched and not an earlier image on the page; a page without that header gives no icon.
 			int header_start = (ServiceUtils.GetPlatform () == (int)Platform.iOS) ? txt.IndexOf (ios_app_icon_header) : 0;
-			int beg = txt.IndexOf (tag, header_start);
+			int beg = (header_start < 0) ? -1 : txt.IndexOf (tag, header_start);
 			if (beg >= 0) {
 				beg += tag.Length;
 				int end = txt.IndexOf (GetIconTag(true), beg);
@@ -236,6 +236,7 @@ namespace PromoPlugin
 		public IEnumerator GetPackageDataOneShot (PackageInfo package_info, EditorAction call = null, 
 		                                          bool announce = true, bool ovverride_locale = false, float delay = 0f)
 		{
+			in_progress++;
 			if (delay > 0f)
 			{
 				yield return new WaitForSeconds(delay);
@@ -274,6 +275,7 @@ namespace PromoPlugin
 					icon = www.texture;
 				}
 			}
+			in_progress--;
 
 			if (announce && dataReceivedHandlers != null)
 			{

@@ -24,6 +24,12 @@ namespace PromoPlugin
 
 		string GetURL(string acc_alias)
 		{
+			switch ((Platform)ServiceUtils.GetPlatform ()) {
+			case Platform.iOS:
+				return ios_market_url + acc_alias;
+			case Platform.WP:
+				return wp_market_url + acc_alias;
+			}
 			return android_market_url + acc_alias;
 		}
 	}

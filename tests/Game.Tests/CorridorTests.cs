@@ -103,6 +103,17 @@ public class CorridorTests : GameTest
         Assert.True(RunUntil(() => Host.ActiveScene == "Lift", 8));
     }
 
+    [Fact]
+    public void SpawningGoesOnWhileEveryVisitorIsOut()
+    {
+        LoadCorridorAlone();
+        Level.SpawningRate = 0.1f;
+        Assert.True(RunUntil(() => Active("Obstacles") == 8, 30));
+        // The generator goes on picking visitors from the empty pool.
+        Host.Run(2);
+        Assert.Equal(8, Active("Obstacles"));
+    }
+
     [Theory]
     [InlineData(3, true, false, 3)]
     [InlineData(1, false, false, 1)]

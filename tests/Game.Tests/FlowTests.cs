@@ -28,10 +28,13 @@ public class FlowTests : GameTest
 
     static GameObject Dialogue => Host.Find("RateMeModule/DialoguePanel");
 
-    [Fact]
-    public void StartShowsTheSplashThenFadesIntoTheMainMenu()
+    [Theory]
+    [InlineData(1f)]
+    [InlineData(1.25f)]
+    public void StartShowsTheSplashThenFadesIntoTheMainMenu(float fadeSeconds)
     {
         Load("InitScene");
+        SceneLoader.Instance.transition_duration = fadeSeconds;
         var fade = Host.Find("SceneLoader/FadeScreen");
         var group = fade.GetComponent<CanvasGroup>();
         Assert.False(fade.activeSelf);

@@ -98,15 +98,19 @@ public class StoreTests : GameTest
         return data;
     }
 
-    [Fact]
-    public void PublisherButtonOpensTheStoreSearchAndLogsTheVisit()
+    [Theory]
+    [InlineData(RuntimePlatform.Android, "market://search?q=pub:")]
+    [InlineData(RuntimePlatform.IPhonePlayer, "itms-apps://itunes.apple.com/developer/")]
+    [InlineData(RuntimePlatform.WSAPlayerARM, "ms-windows-store:search?publisher=")]
+    public void PublisherButtonOpensTheStoreSearchAndLogsTheVisit(RuntimePlatform platform, string search)
     {
+        Host.SetPlatform(platform);
         Load("InitScene");
         Load("MainMenu");
 
         Get<OpenPublishserAccount>("Canvas/PublisherButton").Action();
 
-        Assert.True(Logged("OpenURL: market://search?q=pub:example-publisher"));
+        Assert.True(Logged("OpenURL: " + search + "example-publisher"));
         Assert.True(Logged("Analytics: OpenPub example-publisher"));
     }
 
@@ -145,6 +149,7 @@ public class StoreTests : GameTest
     [InlineData(RuntimePlatform.Android, "/store/apps/details", "<div class=\"id-app-title\" tabindex=\"0\">Tooth Game<img class=\"cover-image\" src=\"//lh3.example/icon=w300-rw\" />", "", 300)]
     [InlineData(RuntimePlatform.Android, "/store/apps/details", "<img class=\"cover-image\" src=\"//lh3.example/small\" /><div class=\"id-app-title\" tabindex=\"0\">Tooth Game</div>", "Tooth Game", 0)]
     [InlineData(RuntimePlatform.IPhonePlayer, "/app/com.test.app", "<img src-swap-high-dpi=\"http://x/small\"/><div class=\"lockup product application\"><img src-swap-high-dpi=\"http://x/icon=w300\"/><h1 itemprop=\"name\">Tooth Game</h1>", "Tooth Game", 300)]
+    [InlineData(RuntimePlatform.IPhonePlayer, "/app/com.test.app", "<img src-swap-high-dpi=\"http://x/icon=w300\"/><h1 itemprop=\"name\">Tooth Game</h1>", "Tooth Game", 0)]
     [InlineData(RuntimePlatform.WSAPlayerARM, "/store/phoneappid/com.test.app", "<h1 id=\"page-title\" class=\"header-small m-v-n srv_title srv_microdata\" itemprop=\"name\">Tooth Game</h1><meta property=\"og:image\" content=\"//x/icon=w300?w=150&amp;h=150&amp;q=60\"/>", "Tooth Game", 300)]
     public void StorePageGivesTheNameAndIconItHolds(RuntimePlatform platform, string path, string html, string name, int iconWidth)
     {
