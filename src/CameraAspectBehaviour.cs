@@ -41,16 +41,16 @@ public class CameraAspectBehaviour : MonoBehaviour
     {
         // Aspect is compared as a whole percentage, truncated: 16:9 is 1.777 and gives 177, 16:10
         // gives 160, and 4:3 gives 133.
-        var tmp = (int)(Camera.main.aspect * 100);
+        var aspectPercent = (int)(Camera.main.aspect * 100);
         // Each exact value is also covered by its range; 170 and 180 fall outside the 16:9 branch,
         // and 170 is taken by 16:10 instead.
-        if (tmp == 177 || (tmp < 180 && tmp > 170))
+        if (aspectPercent == 177 || (aspectPercent < 180 && aspectPercent > 170))
         {
             Aspect = Aspects.wide;
             Reposition(LeftNapkins, leftOffsets16t9);
             Reposition(RightNapkins, rightOffsets16t9);
         }
-        else if (tmp == 133 || (tmp <= 140 && tmp >= 130))
+        else if (aspectPercent == 133 || (aspectPercent <= 140 && aspectPercent >= 130))
         {
             Aspect = Aspects.iPad;
             // 4:3 screens are narrower, so the side panels are shrunk to 90% as well as moved.
@@ -59,7 +59,7 @@ public class CameraAspectBehaviour : MonoBehaviour
             Reposition(LeftNapkins, leftOffsets4t3);
             Reposition(RightNapkins, rightOffsets4t3);
         }
-        else if (tmp == 160 || (tmp <= 170 && tmp >= 159))
+        else if (aspectPercent == 160 || (aspectPercent <= 170 && aspectPercent >= 159))
         {
             Aspect = Aspects.t1610;
             Reposition(LeftNapkins, leftOffsets16t10);
@@ -81,8 +81,8 @@ public class CameraAspectBehaviour : MonoBehaviour
     /// </summary>
     public void AspectRepositionOne(GR_Alignment item, bool isRight)
     {
-        var tmp = (int)(Camera.main.aspect * 100);
-        if (tmp == 177 || (tmp < 180 && tmp > 170))
+        var aspectPercent = (int)(Camera.main.aspect * 100);
+        if (aspectPercent == 177 || (aspectPercent < 180 && aspectPercent > 170))
         {
             Aspect = Aspects.wide;
             if (isRight)
@@ -94,7 +94,7 @@ public class CameraAspectBehaviour : MonoBehaviour
                 RepositionOne(item, leftOffsets16t9);
             }
         }
-        else if (tmp == 133 || (tmp <= 140 && tmp >= 130))
+        else if (aspectPercent == 133 || (aspectPercent <= 140 && aspectPercent >= 130))
         {
             Aspect = Aspects.iPad;
             if (isRight)
@@ -108,7 +108,7 @@ public class CameraAspectBehaviour : MonoBehaviour
                 RescalingOne(item, 0.9f);
             }
         }
-        else if (tmp == 160 || (tmp <= 170 && tmp >= 159))
+        else if (aspectPercent == 160 || (aspectPercent <= 170 && aspectPercent >= 159))
         {
             Aspect = Aspects.t1610;
             if (isRight)
@@ -144,11 +144,9 @@ public class CameraAspectBehaviour : MonoBehaviour
 
     private void Rescaling(List<GR_Alignment> items, float value)
     {
-        Vector3 tmp = new Vector3();
         foreach (var item in items)
         {
-            tmp.Set(value, value, value);
-            item.transform.localScale = tmp;
+            item.transform.localScale = new Vector3(value, value, value);
         }
     }
 
@@ -159,8 +157,6 @@ public class CameraAspectBehaviour : MonoBehaviour
 
     private void RescalingOne(GR_Alignment item, float value)
     {
-        Vector3 tmp = new Vector3();
-        tmp.Set(value, value, value);
-        item.transform.localScale = tmp;
+        item.transform.localScale = new Vector3(value, value, value);
     }
 }

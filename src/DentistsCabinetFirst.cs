@@ -14,7 +14,7 @@ public class DentistsCabinetFirst : MonoBehaviour
     public SpriteRenderer Fader;
     public List<Sprite> Brackets;
 
-    GameObject patietn;
+    GameObject patient;
     bool isHided;
 
     public static DentistsCabinetFirst Instance;
@@ -30,27 +30,27 @@ public class DentistsCabinetFirst : MonoBehaviour
         // chosen.
         Peppa.SetTrigger("CabinetIdle");
 
-        string patt = (string)BufferManager.GetVar(BufferManager.Vars.Animal);
+        string animal = (string)BufferManager.GetVar(BufferManager.Vars.Animal);
 
-        // Only these four names pick a patient; any other value leaves patietn null, and the final
+        // Only these four names pick a patient; any other value leaves patient null, and the final
         // branch and later animator calls then fail.
-        switch (patt)
+        switch (animal)
         {
             case "Racoon":
-                patietn = Patients.GetChild(0).gameObject;
-                patietn.SetActive(true);
+                patient = Patients.GetChild(0).gameObject;
+                patient.SetActive(true);
                 break;
             case "Cat":
-                patietn = Patients.GetChild(1).gameObject;
-                patietn.SetActive(true);
+                patient = Patients.GetChild(1).gameObject;
+                patient.SetActive(true);
                 break;
             case "Pig":
-                patietn = Patients.GetChild(2).gameObject;
-                patietn.SetActive(true);
+                patient = Patients.GetChild(2).gameObject;
+                patient.SetActive(true);
                 break;
             case "Puma":
-                patietn = Patients.GetChild(3).gameObject;
-                patietn.SetActive(true);
+                patient = Patients.GetChild(3).gameObject;
+                patient.SetActive(true);
                 break;
         }
 
@@ -61,7 +61,7 @@ public class DentistsCabinetFirst : MonoBehaviour
             Case.enabled = false;
             Camera.main.orthographicSize = 1.5f;
             Camera.main.transform.position = new Vector3(0.74f, 0.78f, -150);
-            patietn.GetComponent<Animator>().SetTrigger("Joy");
+            patient.GetComponent<Animator>().SetTrigger("Joy");
             AudioController.PlaySound("Сияние зубов");
             return;
         }
@@ -125,7 +125,7 @@ public class DentistsCabinetFirst : MonoBehaviour
             // SayAdvice starts the clip now and returns its length, so the patient leaves exactly
             // when the advice ends.
             DOVirtual.DelayedCall(SayAdvice(), () => {
-                patietn.GetComponent<Animator>().SetTrigger("GoAway");
+                patient.GetComponent<Animator>().SetTrigger("GoAway");
                 Peppa.SetTrigger("CabinetIdle");
 
             });
@@ -142,9 +142,9 @@ public class DentistsCabinetFirst : MonoBehaviour
     {
         // Range with int bounds excludes the maximum, giving 0 to 5, one case per advice clip;
         // sayTime stays 0 only if a case is missing.
-        int num = UnityEngine.Random.Range(0, 6);
+        int advice = UnityEngine.Random.Range(0, 6);
         float sayTime = 0;
-        switch (num)
+        switch (advice)
         {
             case 0:
                 PlaySound("hp-27");
@@ -187,7 +187,7 @@ public class DentistsCabinetFirst : MonoBehaviour
         Peppa.ResetTrigger("Talk");
         Peppa.SetTrigger("CabinetIdle");
         DOVirtual.DelayedCall(1, () => AudioController.PlaySound("Otkr rta pasi"));
-        patietn.GetComponent<Animator>().SetTrigger("MouthOpen");
+        patient.GetComponent<Animator>().SetTrigger("MouthOpen");
         yield return new WaitForSeconds(3);
         FenveFen.SceneLoader.Instance.SwitchToScene(FenveFen.Scenes.DentistsCabinet);
     }

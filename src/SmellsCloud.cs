@@ -13,7 +13,7 @@ public class SmellsCloud : MonoBehaviour
     /// Starting emission rate; treatment lowers it by 6.5 per second, so from 50 it passes below 30
     /// after about 3.1 seconds of contact.
     /// </summary>
-    float temp = 50;
+    float emissionRate = 50;
     private void Awake()
     {
         // Random.Range with ints returns 0 to 2, so only the first three start positions are ever
@@ -88,10 +88,10 @@ public class SmellsCloud : MonoBehaviour
     {
         if (isUnderTreating)
         {
-            temp -= Time.deltaTime * 6.5f;
-            particles.SetEmissionRate(temp);
-            // Reads the rate back from the particle system rather than temp; once below 30 the
-            // disease is removed and the cloud disabled.
+            emissionRate -= Time.deltaTime * 6.5f;
+            particles.SetEmissionRate(emissionRate);
+            // Reads the rate back from the particle system rather than emissionRate; once below 30
+            // the disease is removed and the cloud disabled.
             if(particles.emission.rate.constantMax < 30)
             {
                 isUnderTreating = false;
