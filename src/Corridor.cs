@@ -81,7 +81,7 @@ public class Corridor : MonoBehaviour
 
     private StaticObstacle tempStaticObstacle;
 
-    private UnityEngine.Transform tempObstacle;
+    private Transform tempObstacle;
 
     private Vector2 tempVector;
 
@@ -107,7 +107,7 @@ public class Corridor : MonoBehaviour
 
     private ObsType prevObs;
 
-    Vector3 test;
+    Vector3 headIndicatorStart;
 
     void Awake()
     {
@@ -144,7 +144,7 @@ public class Corridor : MonoBehaviour
         BufferManager.SetVar(BufferManager.Vars.Cabitet, "Start");
 
         // Starting screen position of the head icon; Update lerps from here to Finish.
-        test = HeadIndicator.position;
+        headIndicatorStart = HeadIndicator.position;
 
         meetingContainer = new List<Obstacle>();
         obstaclesActive = new List<Transform>();
@@ -188,7 +188,7 @@ public class Corridor : MonoBehaviour
                 Peppa.Walk(ref traveledDistance);
                 // Example: DistanceToComplete 10 and traveledDistance 2.5 give a fill of 0.75.
                 ProgressBar.fillAmount = 1 - traveledDistance / DistanceToComplete;
-                HeadIndicator.position = new Vector3(Mathf.Lerp(test.x, Finish.position.x, traveledDistance / DistanceToComplete), HeadIndicator.position.y, HeadIndicator.position.z);
+                HeadIndicator.position = new Vector3(Mathf.Lerp(headIndicatorStart.x, Finish.position.x, traveledDistance / DistanceToComplete), HeadIndicator.position.y, HeadIndicator.position.z);
             }
             // Only checked before winning; once isWin is set the walk continues in the branch
             // below.
@@ -198,7 +198,7 @@ public class Corridor : MonoBehaviour
         {
             Peppa.Walk(ref traveledDistance);
             ProgressBar.fillAmount = 1 - traveledDistance / DistanceToComplete;
-            HeadIndicator.position = new Vector3(Mathf.Lerp(test.x, Finish.position.x, traveledDistance / DistanceToComplete), HeadIndicator.position.y, HeadIndicator.position.z);
+            HeadIndicator.position = new Vector3(Mathf.Lerp(headIndicatorStart.x, Finish.position.x, traveledDistance / DistanceToComplete), HeadIndicator.position.y, HeadIndicator.position.z);
         }
     }
 
@@ -509,7 +509,7 @@ public class Corridor : MonoBehaviour
             {
                 tempObstacleController.SetLineLayer(4);
                 var point = Random.Range(0, spawningPoints.Count);
-                tempObstacleController.SetCrunchExitDoorPosition(spawningPoints[point]);
+                tempObstacleController.SetCrutchExitDoorPosition(spawningPoints[point]);
                 // Removing the used point stops two crutches coming out of the same door.
                 spawningPoints.RemoveAt(point);
                 tempObstacleController.SetTempLinePosition(tempObstacleController.StartYCoordinates[tempWalkingLineNumber]);

@@ -43,8 +43,6 @@ public class Obstacle : MonoBehaviour
 
     Corridor GameManager;
 
-    Quaternion test;
-
     string currentCrossObstacle;
 
     void Awake()
@@ -82,7 +80,7 @@ public class Obstacle : MonoBehaviour
         {
             // Every other type picks a random facing each time it is enabled and derives its speed
             // from that facing.
-            isFacingRight = Random.Range(0, 2) == 1 ? true : false;
+            isFacingRight = Random.Range(0, 2) == 1;
 
             ChooseSpeedAndDirection();
         }
@@ -252,7 +250,7 @@ public class Obstacle : MonoBehaviour
         canMove = true;
     }
 
-    public void SetCrunchExitDoorPosition(Transform position)
+    public void SetCrutchExitDoorPosition(Transform position)
     {
         tempExitPosition = position;
     }
@@ -316,7 +314,7 @@ public class Obstacle : MonoBehaviour
             // Goes back under the original parent after walking out of the door.
             transform.SetParent(startParent);
 
-            isFacingRight = Random.Range(0, 2) == 1 ? true : false;
+            isFacingRight = Random.Range(0, 2) == 1;
 
 
             ChooseSpeedAndDirection();

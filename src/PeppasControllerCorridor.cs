@@ -181,7 +181,7 @@ public class PeppasControllerCorridor : MonoBehaviour
             // Dips the player by 0.3 and, after 1.7 s, puts it back on its lane's Y, unless the
             // game has ended by then.
             transform.position = new Vector3(transform.position.x, transform.position.y - 0.3f);
-            DG.Tweening.DOVirtual.DelayedCall(1.7f, delegate
+            DOVirtual.DelayedCall(1.7f, delegate
             {
                 if (!Corridor.Instance.isLoose && !Corridor.Instance.isWin)
                 {

@@ -18,7 +18,7 @@ public class UnderCheck : MonoBehaviour
     void OnTriggerEnter2D(Collider2D coll)
     {
         // A line_N border below this object means lane N; a border above means lane N+1.
-        if (coll.name == $"line_2" && coll.transform.position.y < transform.position.y)
+        if (coll.name == "line_2" && coll.transform.position.y < transform.position.y)
         {
                     parentBehaviour.SetLineLayer(2);
                     parentBehaviour.SetCurrentLineNumber(2);
@@ -28,12 +28,12 @@ public class UnderCheck : MonoBehaviour
             parentBehaviour.SetLineLayer(3);
             parentBehaviour.SetCurrentLineNumber(3);
         }
-        else if (coll.name == $"line_1" && coll.transform.position.y < transform.position.y)
+        else if (coll.name == "line_1" && coll.transform.position.y < transform.position.y)
         {
                     parentBehaviour.SetLineLayer(1);
                     parentBehaviour.SetCurrentLineNumber(1);
         }
-        else if (coll.name == $"line_1" && coll.transform.position.y > transform.position.y)
+        else if (coll.name == "line_1" && coll.transform.position.y > transform.position.y)
         {
             parentBehaviour.SetLineLayer(2);
             parentBehaviour.SetCurrentLineNumber(2);
