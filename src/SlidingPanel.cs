@@ -99,7 +99,7 @@ public class  SlidingPanel : MonoBehaviour
 		// 5 items index 2 gives 1 - 2/5 = 0.6.
 		if(active_item == 0) _res = 1f;
 		else if(active_item ==	children.Length -1) _res = 0f;
-		else _res = 1f - (float)active_item/(float)children.Length;
+		else _res = 1f - (float)active_item/children.Length;
 		
 		return _res;
 	}

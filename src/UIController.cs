@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 public class UIController : MonoBehaviour
 {
-	private Vector3 SettingsPos;
+	private Vector3 PauseButtonPos;
 
 	public RectTransform PauseButton;
 	public RectTransform ResumeButton;
@@ -19,7 +19,7 @@ public class UIController : MonoBehaviour
 	private void Awake()
 	{
 		// Resting position that the pause button returns to on resume.
-		SettingsPos = PauseButton.GetComponent<RectTransform>().anchoredPosition;
+		PauseButtonPos = PauseButton.anchoredPosition;
         Instance = this;
 	}
 
@@ -42,7 +42,7 @@ public class UIController : MonoBehaviour
 		MainMenuButton.DOAnchorPos(new Vector2(-100, 0), 1).SetEase(Ease.OutBack).SetUpdate(true);
 
 		// Moves to minus double the x, so x 50 goes to -100.
-		PauseButton.DOAnchorPos(new Vector2(-(SettingsPos.x + SettingsPos.x), SettingsPos.y), 0.5f).SetUpdate(true);
+		PauseButton.DOAnchorPos(new Vector2(-(PauseButtonPos.x + PauseButtonPos.x), PauseButtonPos.y), 0.5f).SetUpdate(true);
 		IsPause = true;
 	}
 
@@ -53,7 +53,7 @@ public class UIController : MonoBehaviour
 		ResumeButton.DOAnchorPos(new Vector2(470, 0), 1).SetUpdate(true);
 		MainMenuButton.DOAnchorPos(new Vector2(-470, 0), 1).SetUpdate(true);
 
-		PauseButton.DOAnchorPos(SettingsPos, 0.5f).SetUpdate(true);
+		PauseButton.DOAnchorPos(PauseButtonPos, 0.5f).SetUpdate(true);
 		IsPause = false;
 	}
 

@@ -96,7 +96,7 @@ namespace FenveFen
                 DontDestroyOnLoad(this.gameObject);
                 fade_group = fadeScreen.GetComponent<CanvasGroup>();
                 if (fade_group == null) fade_group = fadeScreen.AddComponent<CanvasGroup>();
-                fadeScreen.gameObject.SetActive(false);
+                fadeScreen.SetActive(false);
                 // Default only means "use this field", so the field itself must hold a concrete
                 // method.
                 if (transition_method == TransitionMethod.Default) transition_method = TransitionMethod.Tween; 
@@ -205,9 +205,9 @@ namespace FenveFen
         /// With home_interval 2, leaving NewAdsDemo after two interstitials asks for a home ad;
         /// after only one it asks for a regular one.
         /// </summary>
-        private bool CanUseHome(Scenes curren_scene)
+        private bool CanUseHome(Scenes current_scene)
         {
-            return  (SceneLoaderSettings.home_ads_after_end.Contains(curren_scene)
+            return  (SceneLoaderSettings.home_ads_after_end.Contains(current_scene)
                 && interstitial_count>=home_interval
                 );
         }
@@ -253,9 +253,8 @@ namespace FenveFen
         {
             // The scene name check is needed because SceneManager.LoadScene finishes the load on a
             // later frame, not inside the call.
-            bool cond = (!SceneLoaderSettings.transition_after_ad) 
+            return (!SceneLoaderSettings.transition_after_ad) 
                 ||(interstitial_closed && GetStringCurrentScene ()== level);
-            return cond; 
                
         }
 
@@ -407,7 +406,7 @@ namespace FenveFen
         /// Both fades run on unscaled time through SetUpdate(true), so they still play when
         /// Time.timeScale is 0. Each fade starts from the group's current alpha.
         /// </summary>
-        public static void SceneTransition(bool open, DG.Tweening.TweenCallback callback, CanvasGroup fade_image, float fadeTime)
+        public static void SceneTransition(bool open, TweenCallback callback, CanvasGroup fade_image, float fadeTime)
         {
             if (open)
             {

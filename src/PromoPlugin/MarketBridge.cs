@@ -46,7 +46,7 @@ namespace PromoPlugin
 		const string wp_market_url_1 = "https://www.microsoft.com/";
 		const string wp_market_url_2 = "store/phoneappid/";
 
-		const string android_makret_app_url = "market://details?id=";
+		const string android_market_app_url = "market://details?id=";
 		const string ios_market_app_url = "itms-apps://itunes.apple.com/app/";
 		const string wp_market_app_url = "ms-windows-store:navigate?appid=";
 
@@ -85,9 +85,9 @@ namespace PromoPlugin
 			}
 		}
 
-		float mmin_texture_height = 100f;
+		float min_icon_width = 100f;
 
-		public void EnqueItems(PackageInfo[] package_info, float delay = 0f, bool ovverride_locale = false)
+		public void EnqueItems(PackageInfo[] package_info, float delay = 0f, bool override_locale = false)
 		{
 			// A new batch starts only when no downloads are counted in progress; otherwise the
 			// whole batch is dropped.
@@ -95,11 +95,9 @@ namespace PromoPlugin
 			{
 				for (int i = 0, count = package_info.Length; i < count; i++)
 				{
-					bool new_data = ovverride_locale;
-					// Requests are staggered by 0.1 s each, so the fourth item (i = 3) waits 0.3
-					// s.
-					float _delay = (float)i * 0.1f;
-					StartCoroutine(GetPackageDataOneShot(package_info[i], null, true, new_data, _delay));
+					// Requests are staggered by 0.1 s each, so the fourth item (i = 3) waits
+					// 0.3 s.
+					StartCoroutine(GetPackageDataOneShot(package_info[i], null, true, override_locale, i * 0.1f));
 				}
 			}
 			else if (PromoModule.debug)
@@ -172,7 +170,7 @@ namespace PromoPlugin
 			string url = string.Empty;
 			switch ((Platform)ServiceUtils.GetPlatform ()) {
 			case Platform.Android:
-				url = android_makret_app_url + app_alias;
+				url = android_market_app_url + app_alias;
 				break;
 			case Platform.iOS:
 				url = ios_market_app_url + app_alias;
@@ -234,7 +232,7 @@ namespace PromoPlugin
 		#region market routine
 
 		public IEnumerator GetPackageDataOneShot (PackageInfo package_info, EditorAction call = null, 
-		                                          bool announce = true, bool ovverride_locale = false, float delay = 0f)
+		                                          bool announce = true, bool override_locale = false, float delay = 0f)
 		{
 			in_progress++;
 			if (delay > 0f)
@@ -242,10 +240,10 @@ namespace PromoPlugin
 				yield return new WaitForSeconds(delay);
 			}
 
-			string url = GetMarketURL (package_info.app_alias, ovverride_locale);
+			string url = GetMarketURL (package_info.app_alias, override_locale);
 
 			WWW www = new WWW (url);
-			string channel = string.Empty;
+			string app_name = string.Empty;
 
 			Texture2D icon = null;
 
@@ -258,9 +256,9 @@ namespace PromoPlugin
 					Debug.LogWarning ("PromoModule: Request error=" + www.error + "\nURL=" + url);
 				}
 			} else if (www.text.Length > 0) {
-				// When name parsing is off, channel stays empty.
+				// When name parsing is off, app_name stays empty.
 				if (PrimarySettings.receive_app_name) {
-					channel = GetApplicationName (www.text);
+					app_name = GetApplicationName (www.text);
 				}
 				string icon_url = GetIconURL (www.text);
 
@@ -271,7 +269,7 @@ namespace PromoPlugin
 					if (PromoModule.debug) {
 						Debug.LogWarning("PromoModule: Request error URL=" + icon_url + " error = " + www.error);
 					}
-				} else if (www.texture.width >= mmin_texture_height) {
+				} else if (www.texture.width >= min_icon_width) {
 					icon = www.texture;
 				}
 			}
@@ -280,12 +278,12 @@ namespace PromoPlugin
 			if (announce && dataReceivedHandlers != null)
 			{
 				// The listeners and the callback each receive a separate PackageData instance.
-				dataReceivedHandlers (package_info.app_bundle, new PackageData (package_info.app_bundle, package_info.app_alias, channel, icon));
+				dataReceivedHandlers (package_info.app_bundle, new PackageData (package_info.app_bundle, package_info.app_alias, app_name, icon));
 			}
 
 			if (call != null)
 			{
-				call (new PackageData (package_info.app_bundle, package_info.app_alias, channel, icon));
+				call (new PackageData (package_info.app_bundle, package_info.app_alias, app_name, icon));
 			}
 		}
 
